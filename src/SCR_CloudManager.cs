@@ -322,8 +322,7 @@ public class SCR_CloudManager : MonoBehaviour
 
     public void GPGS_Load()
     {
-        // The lambda runs later, after the cloud read finishes. The Local_Save call after it runs
-        // first, so it stores the values held before the load.
+        // The lambda runs later, after the cloud read finishes, and saves the values it set.
         LoadFromCloud(dataToLoad =>
         {
             if (dataToLoad != null)
@@ -357,11 +356,12 @@ public class SCR_CloudManager : MonoBehaviour
                 InAppPurchaser.Instance.isSponsor = 0;
             }
 
+            //saveToLocal
+            Local_Save();
+
             //close  startpopup
             UIManager.Instance.close_popup_start();
         });
-        //saveToLocal
-        Local_Save();
 
         
        

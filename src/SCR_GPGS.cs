@@ -94,7 +94,7 @@ public class SCR_GPGS : MonoBehaviour
             //login gpgs
             if (achive_name == "login" && PlayerPrefs.HasKey(achive_name) == false)
             {
-                Social.ReportProgress("ACHIEVEMENT_ID_LOGIN", 100.0f, (bool success) =>
+                Social.ReportProgress(GPGSIds.achievement_login, 100.0f, (bool success) =>
                 {
                 });
 
@@ -102,42 +102,42 @@ public class SCR_GPGS : MonoBehaviour
             //welcome
             else if (achive_name == "welcome" && PlayerPrefs.HasKey(achive_name) == false)
             {
-                Social.ReportProgress("ACHIEVEMENT_ID_WELCOME", 100.0f, (bool success) =>
+                Social.ReportProgress(GPGSIds.achievement_welcome, 100.0f, (bool success) =>
                 {
                 });
             }
             //share
             else if (achive_name == "share" && PlayerPrefs.HasKey(achive_name) == false)
             {
-                Social.ReportProgress("ACHIEVEMENT_ID_SHARE", 100.0f, (bool success) =>
+                Social.ReportProgress(GPGSIds.achievement_share, 100.0f, (bool success) =>
                 {
                 });
             }
             //powerman
             else if (achive_name == "powerman" && PlayerPrefs.HasKey(achive_name) == false)
             {
-                Social.ReportProgress("ACHIEVEMENT_ID_POWERMAN", 100.0f, (bool success) =>
+                Social.ReportProgress(GPGSIds.achievement_powerman, 100.0f, (bool success) =>
                 {
                 });
             }
             //sponsor
             else if (achive_name == "sponsor" && PlayerPrefs.HasKey(achive_name) == false)
             {
-                Social.ReportProgress("ACHIEVEMENT_ID_SPONSOR", 100.0f, (bool success) =>
+                Social.ReportProgress(GPGSIds.achievement_sponsor, 100.0f, (bool success) =>
                 {
                 });
             }
             //beginner_level
             else if (achive_name == "beginner_level" && PlayerPrefs.HasKey(achive_name) == false)
             {
-                Social.ReportProgress("ACHIEVEMENT_ID_BEGINNER_LEVEL", 100.0f, (bool success) =>
+                Social.ReportProgress(GPGSIds.achievement_beginner_level, 100.0f, (bool success) =>
                 {
                 });
             }
             //elementary_level
             else if (achive_name == "elementary_level" && PlayerPrefs.HasKey(achive_name) == false)
             {
-                Social.ReportProgress("ACHIEVEMENT_ID_ELEMENTARY_LEVEL", 100.0f, (bool success) =>
+                Social.ReportProgress(GPGSIds.achievement_elementary_level, 100.0f, (bool success) =>
                 {
                 });
             }
@@ -163,7 +163,7 @@ public class SCR_GPGS : MonoBehaviour
     public void postleaderboard()
     {
         //status level
-        Social.ReportScore(StageManager.Instance.maxstagenum, "LEADERBOARD_ID_MAX_STAGE", (bool success) =>
+        Social.ReportScore(StageManager.Instance.maxstagenum, GPGSIds.leaderboard_beststage, (bool success) =>
         {
         });
     }

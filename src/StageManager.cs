@@ -49,7 +49,7 @@ public class StageManager : MonoBehaviour
         if (stagenum >= limitstagenum)
         {
             // The ending popup is shown, but the stage for this number is still loaded below.
-            UIManager.Instance.obj_ending_popup.SetActive(true);
+            UIManager.Instance.ending();
 
         }
 
