@@ -144,7 +144,7 @@ public static class Program
                 return null;
             case "click" when w.Length == 3 || w.Length == 4:
                 if (Named(1) == null) return "unknown object: " + w[1];
-                return Host.Click(Named(1), w[2], w.Length == 4 ? w[3] : null) ? null : $"unknown method: {w[1]} has no {w[2]}";
+                return Host.Click(Named(1), w[2], w.Length == 4 ? w[3] : null) ? null : $"unknown method: {w[1]} has no {w[2]} taking {w.Length - 3} argument(s)";
             case "hit" or "enter" or "stay" or "exit" when w.Length == 3:
                 if (Named(1) == null || Named(2) == null) return "unknown object: " + (Named(1) == null ? w[1] : w[2]);
                 Host.Contact(w[0], Named(1), Named(2));

@@ -8,6 +8,9 @@ namespace GoogleMobileAds.Api
 {
     public static class MobileAds
     {
+        /// <summary>Stand-in only, not the service's API: a test may leave every request unfilled.</summary>
+        public static bool NoFill { get; set; }
+
         public static void Initialize(string appId) => Host.Print("ads: initialised " + appId);
     }
 
@@ -26,9 +29,6 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd
     {
-        /// <summary>Stand-in only, not the service's API: a test may leave requests unfilled.</summary>
-        public static bool NoFill { get; set; }
-
         readonly string adUnitId;
         bool loaded;
 
@@ -38,7 +38,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            loaded = !NoFill;
+            loaded = !MobileAds.NoFill;
             Host.Print($"ads: interstitial {adUnitId} requested, {(loaded ? "loaded" : "no fill")}");
         }
 
@@ -70,7 +70,7 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request, string adUnitId)
         {
             this.adUnitId = adUnitId;
-            loaded = !InterstitialAd.NoFill;
+            loaded = !MobileAds.NoFill;
             Host.Print($"ads: rewarded video {adUnitId} requested, {(loaded ? "loaded" : "no fill")}");
         }
 

@@ -186,7 +186,7 @@ public class JobTests : SceneTest
         Do("click SCR_Admob ShowInterstitialAd");
         Assert.Equal(1, Count("interstitial ca-app-pub-0000000000000000/0000000001 shown"));
         Assert.Equal(2, Count("interstitial ca-app-pub-0000000000000000/0000000001 requested, loaded"));
-        InterstitialAd.NoFill = true;
+        MobileAds.NoFill = true;
         Do("click SCR_Admob ShowInterstitialAd", "click SCR_Admob ShowInterstitialAd");
         Assert.Equal(2, Count("/0000000001 shown"));
         Assert.Equal(2, Count("/0000000001 requested, no fill"));
@@ -207,6 +207,9 @@ public class JobTests : SceneTest
         Do("click InAppPurchaser purchase_noads");
         Assert.Equal(1, PlayerPrefs.GetInt("isSponsor"));
         Assert.False(Find("sponsor_setting").activeSelf || Find("sponsor_retry_adicon").activeSelf);
+        Start();
+        Assert.Equal(1, InAppPurchaser.Instance.isSponsor);
+        Assert.False(Find("sponsor_setting").activeSelf);
     }
 
     [Fact]

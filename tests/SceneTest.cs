@@ -50,7 +50,7 @@ public abstract class SceneTest : IDisposable
 
     public void Dispose()
     {
-        Assert.DoesNotContain(Host.Log, line => line.StartsWith("exception"));
         if (Directory.Exists(data)) Directory.Delete(data, true);
+        Assert.DoesNotContain(Host.Log, line => line.StartsWith("exception"));
     }
 }
