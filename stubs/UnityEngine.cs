@@ -102,9 +102,8 @@ namespace UnityEngine
     }
 
     public sealed class Coroutine { }
-    public class YieldInstruction { }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) => this.seconds = seconds;
