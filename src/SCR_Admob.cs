@@ -27,6 +27,9 @@ public class SCR_Admob : MonoBehaviour
         MobileAds.Initialize("ca-app-pub-0000000000000000~0000000000");
         RequestInterstitialAd();
         LoadVideoAd();
+        // A finished load, filled or not, lets showVideoAd load again later.
+        myrewardVideoAd.OnAdLoaded += HandleRewardBasedVideoLoadEnded;
+        myrewardVideoAd.OnAdFailedToLoad += HandleRewardBasedVideoLoadEnded;
     }
     #endregion
 
@@ -63,6 +66,7 @@ public class SCR_Admob : MonoBehaviour
     {
         if (!interstitialAd.IsLoaded())
         {
+            interstitialAd.Destroy();
             RequestInterstitialAd();
            return;
         }
@@ -88,6 +92,7 @@ public class SCR_Admob : MonoBehaviour
 
         myrewardVideoAd.LoadAd(request, android_reward_id);
 
+        myrewardVideoAd.OnAdRewarded -= HandleRewardBasedVideoRewarded;
         myrewardVideoAd.OnAdRewarded += HandleRewardBasedVideoRewarded;
     }
 
@@ -109,6 +114,11 @@ public class SCR_Admob : MonoBehaviour
         {
             reward_ad();
         }
+    }
+
+    public void HandleRewardBasedVideoLoadEnded(object sender, EventArgs args)
+    {
+        vedio_loadProcessing = false;
     }
 
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)

@@ -99,7 +99,7 @@ public class SCR_CloudManager : MonoBehaviour
             //Cache the data
             loadedData = dataToSave;
 
-            // Set before the asynchronous open and cleared only in OnGameSave, so this method
+            // Set before the asynchronous open and cleared in OnGameSave or on a failed open, so this method
             // returns before the commit. The cast below only works once PlayGamesPlatform.Activate
             // has made Play Games the active social platform.
             isProcessing = true;
@@ -144,8 +144,8 @@ public class SCR_CloudManager : MonoBehaviour
     /// <param name="cloudData"></param>
     void ProcessCloudData(byte[] cloudData)
     {
-        // A null payload leaves loadedData as it was.
-        if (cloudData == null)
+        // A null or empty payload (a slot never saved) leaves loadedData as it was.
+        if (cloudData == null || cloudData.Length == 0)
         {
             Debug.Log("No Data saved to the cloud");
             return;
@@ -165,7 +165,7 @@ public class SCR_CloudManager : MonoBehaviour
     /// <returns></returns>
     IEnumerator LoadFromCloudRoutin(Action<string> loadAction)
     {
-        // Set before the open so the wait loop below holds until OnGameLoad clears it.
+        // Set before the open so the wait loop below holds until OnGameLoad or a failed open clears it.
         isProcessing = true;
 
         Debug.Log("Loading game progress from the cloud.");
@@ -215,6 +215,7 @@ public class SCR_CloudManager : MonoBehaviour
         else
         {
             Debug.LogWarning("Error opening Saved Game" + status);
+            isProcessing = false;
         }
     }
 
@@ -228,6 +229,7 @@ public class SCR_CloudManager : MonoBehaviour
         else
         {
             Debug.LogWarning("Error opening Saved Game" + status);
+            isProcessing = false;
         }
     }
 

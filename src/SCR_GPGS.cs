@@ -142,10 +142,14 @@ public class SCR_GPGS : MonoBehaviour
                 });
             }
 
-            // Set even when the name matches no branch. The callbacks ignore success, so this is
-            // also set whatever the report's result.
-            PlayerPrefs.SetInt(achive_name, 1);
-            PlayerPrefs.Save();
+            // Set only while signed in, so a report made signed out is sent again on a later call.
+            // Also set when the name matches no branch. The callbacks ignore success, so a report
+            // that fails while signed in is still marked.
+            if (Social.localUser.authenticated)
+            {
+                PlayerPrefs.SetInt(achive_name, 1);
+                PlayerPrefs.Save();
+            }
             Debug.Log(achive_name);
         }
 

@@ -35,10 +35,9 @@ public class SCR_Goal : MonoBehaviour
             // Pushes the deadline far away so a check that is still running can't pass.
             is_in_time = 1e+17f;
             GameManager.Instance.is_success = false;
-
+            // Stopping by name matches the start by name above.
+            StopCoroutine("check_time");
         }
-        // Stopping by name matches the start by name above.
-        StopCoroutine("check_time");
     }
 
     //1초 대기

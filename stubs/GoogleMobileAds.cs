@@ -1,6 +1,7 @@
 // Stand-in for Google Mobile Ads (AdMob), written from what src/ calls. No ad server is reached: a
-// request is filled at once (a test may leave them unfilled), each show is printed, the viewer closes
-// an interstitial, and watches a rewarded video to the end, which rewards it.
+// request is filled at once (a test may leave them unfilled), and a rewarded video's load events come
+// in a later frame; each show is printed, the viewer closes an interstitial, and watches a rewarded
+// video to the end, which rewards it.
 using System;
 using UnityEngine.StandIn;
 
@@ -23,6 +24,7 @@ namespace GoogleMobileAds.Api
     }
 
     public class Reward : EventArgs { }
+    public class AdFailedToLoadEventArgs : EventArgs { }
 
     /// <summary>Declared by src/, never made.</summary>
     public class BannerView { }
@@ -63,6 +65,8 @@ namespace GoogleMobileAds.Api
         string adUnitId;
         bool loaded;
 
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<Reward> OnAdRewarded;
 
         internal static void EndSession() => instance = null;
@@ -72,6 +76,12 @@ namespace GoogleMobileAds.Api
             this.adUnitId = adUnitId;
             loaded = !MobileAds.NoFill;
             Host.Print($"ads: rewarded video {adUnitId} requested, {(loaded ? "loaded" : "no fill")}");
+            bool filled = loaded;
+            Host.Post(() =>
+            {
+                if (filled) OnAdLoaded?.Invoke(this, EventArgs.Empty);
+                else OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
+            });
         }
 
         public bool IsLoaded() => loaded;

@@ -113,12 +113,13 @@ namespace GooglePlayGames
                 Host.Post(() => completedCallback(status, metadata));
             }
 
-            /// <summary>Null bytes for a slot never committed.</summary>
+            /// <summary>No bytes for a slot never committed; null when the read fails.</summary>
             public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
             {
                 var status = Status();
-                byte[] bytes = status == SavedGameRequestStatus.Success && File.Exists(Slot(metadata.Filename)) ? File.ReadAllBytes(Slot(metadata.Filename)) : null;
-                Host.Print($"play games: saved game {metadata.Filename} read ({(bytes == null ? "no data" : bytes.Length + " bytes")})");
+                byte[] bytes = status != SavedGameRequestStatus.Success ? null
+                    : File.Exists(Slot(metadata.Filename)) ? File.ReadAllBytes(Slot(metadata.Filename)) : new byte[0];
+                Host.Print($"play games: saved game {metadata.Filename} read ({(bytes == null ? "failed" : bytes.Length + " bytes")})");
                 Host.Post(() => completedCallback(status, bytes));
             }
         }

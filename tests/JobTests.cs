@@ -1,5 +1,7 @@
 using System.IO;
 using GoogleMobileAds.Api;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.StandIn;
@@ -178,6 +180,15 @@ public class JobTests : SceneTest
         Do("click SCR_Admob showVideoAd", "wait 2.1");
         Assert.Contains("is_popup 0 | popups: start | ball (-2.00", Status);
         Assert.InRange(GameManager.Instance.life, 2, 5);
+
+        // After a load that is not filled, the next press loads again, and one view rewards once.
+        int life = GameManager.Instance.life;
+        MobileAds.NoFill = true;
+        Do("click SCR_Admob showVideoAd", "wait 0.1");
+        MobileAds.NoFill = false;
+        Do("click SCR_Admob showVideoAd", "click SCR_Admob showVideoAd", "wait 1.1");
+        Assert.Equal(3, Count("/0000000002 requested, loaded"));
+        Assert.InRange(GameManager.Instance.life - life, 2, 5);
     }
 
     [Fact]
@@ -234,6 +245,14 @@ public class JobTests : SceneTest
         Assert.StartsWith("STAGE    4 | X 8 | is_popup 0 | popups: none", Status);
         Start();
         Assert.StartsWith("STAGE    4 | X 8 |", Status);
+
+        // A saved game that fails to open, to save or to load, does not hold back the next load.
+        PlayGamesPlatform.InitializeInstance(new PlayGamesClientConfiguration.Builder().Build());
+        Do("click SCR_CloudManager GPGS_Save", "wait 0.1", "click SCR_CloudManager GPGS_Load", "wait 0.1");
+        Assert.Equal(2, Count("warning: Error opening Saved Game"));
+        SCR_GPGS.Instance.InitiatePlayGames();
+        Do("click SCR_CloudManager GPGS_Load", "wait 0.1");
+        Assert.Equal(1, Count("saved game game_save_data read (37 bytes)"));
     }
 
     [Fact]

@@ -123,7 +123,7 @@ public class RuleTests : SceneTest
     {
         GameManager.Instance.life = 9;
         Do("click SCR_CloudManager GPGS_Load", "wait 0.1");
-        Assert.Equal(1, Count("saved game game_save_data read (no data)"));
+        Assert.Equal(1, Count("saved game game_save_data read (0 bytes)"));
         Assert.Equal(5, GameManager.Instance.life);
         Assert.Equal(1, StageManager.Instance.stagenum);
         Assert.Equal(5, PlayerPrefs.GetInt("life"));
