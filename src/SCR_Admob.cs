@@ -52,8 +52,7 @@ public class SCR_Admob : MonoBehaviour
 
     public void RequestInterstitialAd()
     {
-        string adUnitId = string.Empty;
-        adUnitId = android_interstitial_id;
+        string adUnitId = android_interstitial_id;
 
         interstitialAd = new InterstitialAd(adUnitId);
         AdRequest request = new AdRequest.Builder().Build();
@@ -83,9 +82,6 @@ public class SCR_Admob : MonoBehaviour
     public void LoadVideoAd()
     {
         vedio_loadProcessing = true;
-
-        string adUnitId = string.Empty;
-        adUnitId = android_reward_id;
 
         myrewardVideoAd = RewardBasedVideoAd.Instance;
         AdRequest request = new AdRequest.Builder().Build();
