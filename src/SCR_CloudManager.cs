@@ -152,9 +152,7 @@ public class SCR_CloudManager : MonoBehaviour
         }
 
         //convert binary data from cloud into a string again
-        string progress = BytesToString(cloudData);
-
-        loadedData = progress;
+        loadedData = BytesToString(cloudData);
 
     }
 
